@@ -99,7 +99,7 @@ namespace CefSharp.MinimalExample.WinForms
 
 		public bool IsNeeded()
 		{
-			return _newUrl != _existingUrl;	
+			return NewUrl != _existingUrl;	
 		}
 	}
 
@@ -227,7 +227,7 @@ namespace CefSharp.MinimalExample.WinForms
       }
 
       // This is reached only when the flag was not already set, so the message shows once.
-      settings.SetValue("gettingStartedGuideShown", true);
+      settings.SetValue("GettingStartedGuideShown", true);
       MessageBox.Show("The Getting Started guide won't be shown again when you run Propped, however it can still be accessed from the Help menu.",
         "How to access the Getting Started Guide in the future",
         MessageBoxButtons.OK, MessageBoxIcon.Information);
