@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using CefSharp.MinimalExample.WinForms;
 using Xunit;
 
 namespace CefSharp.MinimalExample.WinForms.Tests
