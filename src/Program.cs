@@ -55,7 +55,7 @@ namespace CefSharp.MinimalExample.WinForms
     protected override void OnRenderButtonBackground(ToolStripItemRenderEventArgs e)
     {
       if (e.Item.Enabled)
-        base.OnRenderMenuItemBackground(e);
+        base.OnRenderButtonBackground(e);
     }
   }
 
@@ -151,7 +151,7 @@ namespace CefSharp.MinimalExample.WinForms
 
 	  public bool IsCompleteMatch(Postcode postcode)
 	  {
-	    if (postcode.FirstPart.ToLower() == FirstPart.ToLower() && postcode.LastPart.ToLower() == LastPart.ToLower())
+	    if (postcode.FirstPart.ToLower() == FirstPart.ToLower() && postcode.LastPart?.ToLower() == LastPart?.ToLower())
 	      return true;
 
       return false;
@@ -219,7 +219,10 @@ namespace CefSharp.MinimalExample.WinForms
         // A missing value converts to false.
         bool shownGettingStartGuide = Convert.ToBoolean(settings.GetValue("GettingStartedGuideShown"));
         if (shownGettingStartGuide)
+        {
+          settings.Close();
           return;
+        }
       }
       else
       {
@@ -228,6 +231,7 @@ namespace CefSharp.MinimalExample.WinForms
 
       // This is reached only when the flag was not already set, so the message shows once.
       settings.SetValue("GettingStartedGuideShown", true);
+      settings.Close();
       MessageBox.Show("The Getting Started guide won't be shown again when you run Propped, however it can still be accessed from the Help menu.",
         "How to access the Getting Started Guide in the future",
         MessageBoxButtons.OK, MessageBoxIcon.Information);

@@ -89,6 +89,7 @@ namespace CefSharp.MinimalExample.WinForms
                     keyValuePairs.Add(subkeyName, name);
                 }
             }
+            key.Close();
             ReSortComboBoxItemCollection(keyValuePairs);
             SetInputOptions("shortlist", keyValuePairs);
             browser.ExecuteScriptAsync("ensureButtonStateCorrect();");

@@ -23,6 +23,8 @@ namespace CefSharp.MinimalExample.WinForms.Tests
             Assert.Throws<ArgumentException>(() => Postcode.Parse("SW1A 1AAA"));
             Assert.True(postcode.IsCompleteMatch(Postcode.Parse("ha47zh")));
             Assert.False(postcode.IsCompleteMatch(Postcode.Parse("HA4 7ZJ")));
+            Assert.False(postcode.IsCompleteMatch(Postcode.Parse("HA4")));
+            Assert.False(Postcode.Parse("HA4").IsCompleteMatch(postcode));
             Assert.True(postcode.IsPartialMatch(Postcode.Parse("ha4 7zj")));
         }
 
