@@ -123,10 +123,10 @@ namespace CefSharp.MinimalExample.WinForms
         private static extern int StrCmpLogicalW(String x, String y);
         public int Compare(object x, object y)
         {
-            ToolStripItem verticalStripItem = (ToolStripItem)x;
-            ToolStripItem horizontalStripItem = (ToolStripItem)y;
+            ToolStripItem toolStripItemX = (ToolStripItem)x;
+            ToolStripItem toolStripItemY = (ToolStripItem)y;
             // Shell logical compare: digit runs compare by value, so "2" comes before "11".
-            return StrCmpLogicalW(verticalStripItem.Text, horizontalStripItem.Text);
+            return StrCmpLogicalW(toolStripItemX.Text, toolStripItemY.Text);
         }
     }
 }
