@@ -196,8 +196,7 @@ namespace CefSharp.MinimalExample.WinForms
       // This does nothing if the folder already exists.
       Directory.CreateDirectory(OptionsForm.DataDirectory);
 
-      var browserForm = new BrowserForm();
-	    Application.Run(browserForm);
+	    Application.Run(new BrowserForm());
 
       return 0;
     }

@@ -96,11 +96,10 @@ namespace CefSharp.MinimalExample.WinForms
         }
         private void ReSortComboBoxItemCollection(Dictionary<string, string> options)
         {
-            var comparator = new OptionComparer();
             // The pairs are sorted as a copy, then the dictionary is cleared and refilled in that
             // order; its enumeration order is relied on as the display order.
             ArrayList arrayList = new ArrayList(options);
-            arrayList.Sort(comparator);
+            arrayList.Sort(new OptionComparer());
             options.Clear();
             foreach (KeyValuePair<string, string> pair in arrayList)
             {
